@@ -674,15 +674,15 @@ public class menuCombine : MonoBehaviour
         int count = 0;
         moneyInput = int.Parse(qty.text);
 
+        path = Application.dataPath + "/printlp.pdf";
+
         if (File.Exists(path))
         {
             File.Delete(path);
         }
 
-        path = Application.dataPath + "/printlp.pdf";
-
-        iTextSharp.text.Font f = FontFactory.GetFont("Arial", 8, iTextSharp.text.Font.BOLD, BaseColor.BLACK);
-        iTextSharp.text.Font fTwo = FontFactory.GetFont("Arial", 10, iTextSharp.text.Font.BOLD, BaseColor.BLACK);
+        iTextSharp.text.Font f = FontFactory.GetFont("Arial", 8, iTextSharp.text.Font.BOLD, BaseColor.Black);
+        iTextSharp.text.Font fTwo = FontFactory.GetFont("Arial", 10, iTextSharp.text.Font.BOLD, BaseColor.Black);
 
 
 
@@ -743,7 +743,7 @@ public class menuCombine : MonoBehaviour
                             yield return null;
                         }
 
-                        Paragraph title = new Paragraph(string.Format("                                                                                 " + loginPanel.logedId), f);
+                        Paragraph title = new Paragraph(string.Format("                                                                                 " + loginID.logedId), f);
                         title.Alignment = iTextSharp.text.Element.ALIGN_LEFT;
                         doc.Add(title);
                         title = new Paragraph(string.Format("                                                                       ---------------------------------------------------------------------"), f);
@@ -1183,7 +1183,7 @@ public class menuCombine : MonoBehaviour
                         code128.StartStopText = false;
                         code128.CodeType = Barcode.EAN13;
                         code128.Extended = true;
-                        iTextSharp.text.Image img128 = code128.CreateImageWithBarcode(cb, iTextSharp.text.BaseColor.BLACK, iTextSharp.text.BaseColor.BLACK);
+                        iTextSharp.text.Image img128 = code128.CreateImageWithBarcode(cb, iTextSharp.text.BaseColor.Black, iTextSharp.text.BaseColor.Black);
                         title = new Paragraph();
                         title.Add(new Phrase("                                                           "));
                         title.Add(new Chunk(img128, 0, 0));

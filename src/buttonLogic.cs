@@ -1,0 +1,4 @@
+public class buttonLogic
+{
+    public static float mainMoney;
+}
