@@ -116,7 +116,7 @@ public static class Program
 
     static void Show(object behaviour)
     {
-        foreach (var field in behaviour.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+        foreach (var field in behaviour.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly))
         {
             var value = field.GetValue(behaviour);
             if (value is Sprite || value is Sprite[]) continue;

@@ -12,7 +12,8 @@ public class MenuTests
         PlayerLoop.Frame();
         Assert.Equal(Terminal.User, t.menu.id.text);
         Assert.Equal(t.server.Games["sorat"].Next.ToString("h:mm"), t.menu.nextDrawTime.text);
-        Assert.Matches("^00:4[45]$", t.menu.timetext.text);
+        var left = (t.server.Games["sorat"].Next - t.server.Now).TotalSeconds;
+        Assert.InRange(TimeSpan.ParseExact(t.menu.timetext.text, @"mm\:ss", null).TotalSeconds, left - 1.5, left + 1);
         Assert.Same(t.menu.previews[0], t.menu.prevIm.sprite);
     }
 

@@ -52,11 +52,13 @@ public class TicketTests
     public void Buying_saves_each_games_bet_and_writes_the_ticket_pdf()
     {
         using var t = new Terminal();
+        File.WriteAllBytes(Application.dataPath + "/printlp.pdf", Encoding.ASCII.GetBytes(new string('x', 100000))); // a ticket left by an earlier run
         Buy(t, 2);
         Assert.Equal(9880, t.server.Balance(Terminal.User));
         Assert.Equal("9880", t.menu.balance.text);
         for (int i = 0; i < 6; i++) Assert.Equal(20, t.server.Games[games[i]].Tickets[t.menu.ticketNumbers[i]].Points.Values.Sum());
 
+        Assert.EndsWith("%%EOF\n", File.ReadAllText(t.menu.path));
         var reader = new PdfReader(t.menu.path);
         var text = new StringBuilder();
         int images = 0, forms = 0;
