@@ -452,7 +452,7 @@ public class menuCombine : MonoBehaviour
         int txnt;
         int.TryParse(qty.text, out txnt);
 
-        if (txnt <= buttonLogic.mainMoney && txnt!=0)
+        if (txnt <= buttonLogic.mainMoney / 60 && txnt!=0)
         {
             localTic = "";
             touchDisable.gameObject.SetActive(true);
@@ -470,9 +470,11 @@ public class menuCombine : MonoBehaviour
                 scanTextAc[i].text = "";
                 scanEmote[i].sprite = null;
                 scanTextIm[i].sprite = null;
+                winScans[i] = " ";
             }
 
             totalResults = 0;
+            totalWin = 0;
 
             StartCoroutine(scanAll());
         }
@@ -560,14 +562,12 @@ public class menuCombine : MonoBehaviour
     IEnumerator scanAPI(string ticketNum,int i)
     {
         scanObj scanRes = new scanObj();
-        UnityWebRequest www = UnityWebRequest.Get(loginID.urlFour+"Get_TICKETDETAILS?username="+loginID.logedId+"&TICKETNUMBER="+ticketNum);
+        using UnityWebRequest www = UnityWebRequest.Get(loginID.urlFour+"Get_TICKETDETAILS?username="+loginID.logedId+"&TICKETNUMBER="+ticketNum);
 
         Debug.Log(loginID.urlFour + "Get_TICKETDETAILS?username=" + loginID.logedId + "&TICKETNUMBER=" + ticketNum);
 
         yield return www.SendWebRequest();
         Debug.Log(www.downloadHandler.text);
-
-        scanRes = JsonUtility.FromJson<scanObj>(www.downloadHandler.text);
 
         if (www.error != null)
         {
@@ -576,6 +576,7 @@ public class menuCombine : MonoBehaviour
         }
         else
         {
+            scanRes = JsonUtility.FromJson<scanObj>(www.downloadHandler.text);
             totalResults++;
                 claimTicket = ticketNum;
             okButton.interactable = true;
@@ -1224,7 +1225,7 @@ public class menuCombine : MonoBehaviour
 
             try
             {
-                var file = new System.Diagnostics.Process();
+                using var file = new System.Diagnostics.Process();
                 file.StartInfo.CreateNoWindow = true;
                 file.StartInfo.FileName = path;
                 file.StartInfo.UseShellExecute = true;
@@ -1254,6 +1255,7 @@ public class menuCombine : MonoBehaviour
 
     IEnumerator ticketAll()
     {
+        localTic = "";
         if (PlayerPrefs.HasKey("lastTic"))
         {
             tickNumStr = (int.Parse(PlayerPrefs.GetString("lastTic")) + 1).ToString();
@@ -1342,13 +1344,11 @@ public class menuCombine : MonoBehaviour
     IEnumerator ticketInfAPI(int i)
     {
         ticketNumarray ticNum = new ticketNumarray();
-        UnityWebRequest zzz = UnityWebRequest.Get(loginID.urlFour + "SaveTicket_Generatenew2/?username=" + loginID.logedId + "&usercode=" + loginID.logedId);
+        using UnityWebRequest zzz = UnityWebRequest.Get(loginID.urlFour + "SaveTicket_Generatenew2/?username=" + loginID.logedId + "&usercode=" + loginID.logedId);
 
         Debug.Log(loginID.urlFour + "SaveTicket_Generatenew2/?username=" + loginID.logedId + "&usercode=" + loginID.logedId);
 
         yield return zzz.SendWebRequest();
-
-        ticNum = JsonUtility.FromJson<ticketNumarray>(zzz.downloadHandler.text);
 
         if (zzz.error != null)
         {
@@ -1357,6 +1357,7 @@ public class menuCombine : MonoBehaviour
         }
         else
         {
+            ticNum = JsonUtility.FromJson<ticketNumarray>(zzz.downloadHandler.text);
             ticketNumbers[i] = ticNum.SaveTicket_Generatenew2_result[0].Ticket_Number;
             localTic += ticNum.SaveTicket_Generatenew2_result[0].Ticket_Number+",";
             Debug.Log(zzz.downloadHandler.text);
@@ -1396,16 +1397,23 @@ public class menuCombine : MonoBehaviour
 
         Debug.Log(loginID.urlFour + "Get_ClaimDetails/?username=" + loginID.logedId + "&TICKETNUMBER=" + tickNum);
 
-        UnityWebRequest www = UnityWebRequest.Get(loginID.urlFour + "Get_ClaimDetails/?username=" + loginID.logedId + "&TICKETNUMBER=" + tickNum);
+        using UnityWebRequest www = UnityWebRequest.Get(loginID.urlFour + "Get_ClaimDetails/?username=" + loginID.logedId + "&TICKETNUMBER=" + tickNum);
 
         yield return www.SendWebRequest();
 
-        claimpointsArray result = JsonUtility.FromJson<claimpointsArray>(www.downloadHandler.text);
-
         Debug.Log(www.downloadHandler.text);
         
-        buttonLogic.mainMoney = result.Get_ClaimDetails_Result[0].BALANCE_POINTS;
-        balance.text = buttonLogic.mainMoney.ToString();
+        if (www.error != null)
+        {
+            Debug.Log("Error" + www.error);
+            SceneManager.LoadScene(9);
+        }
+        else
+        {
+            claimpointsArray result = JsonUtility.FromJson<claimpointsArray>(www.downloadHandler.text);
+            buttonLogic.mainMoney = result.Get_ClaimDetails_Result[0].BALANCE_POINTS;
+            balance.text = buttonLogic.mainMoney.ToString();
+        }
 
         scanDone = true;
     }
@@ -1415,7 +1423,7 @@ public class menuCombine : MonoBehaviour
     IEnumerator balanceAPI()
     {
         balanceclassArray balanceresult = new balanceclassArray();
-        UnityWebRequest www = UnityWebRequest.Get(loginID.urlFour + "GetSP_GET_POINT_BALANCE/?username=" + loginID.logedId);
+        using UnityWebRequest www = UnityWebRequest.Get(loginID.urlFour + "GetSP_GET_POINT_BALANCE/?username=" + loginID.logedId);
 
         Debug.Log(loginID.urlFour + "GetSP_GET_POINT_BALANCE/?username=" + loginID.logedId);
         www.timeout = 4;
@@ -1423,7 +1431,6 @@ public class menuCombine : MonoBehaviour
 
         Debug.Log(www.downloadHandler.text);
 
-        balanceresult = JsonUtility.FromJson<balanceclassArray>(www.downloadHandler.text);
         if (www.error != null)
         {
             Debug.Log("Error" + www.error);
@@ -1431,6 +1438,7 @@ public class menuCombine : MonoBehaviour
         }
         else
         {
+            balanceresult = JsonUtility.FromJson<balanceclassArray>(www.downloadHandler.text);
             buttonLogic.mainMoney = balanceresult.api_result[0].BALANCE_POINTS;
             balance.text = buttonLogic.mainMoney.ToString("f0");
         }
@@ -1458,7 +1466,7 @@ public class menuCombine : MonoBehaviour
 
         Debug.Log(info2);
 
-        UnityWebRequest zzz = UnityWebRequest.Post(loginID.urlFour + "SaveTicket_advance10/",form);
+        using UnityWebRequest zzz = UnityWebRequest.Post(loginID.urlFour + "SaveTicket_advance10/",form);
 
         yield return zzz.SendWebRequest();
 
@@ -1484,7 +1492,10 @@ public class menuCombine : MonoBehaviour
                 {
                     taskdone = true;
                 }
-                taskdone = true;
+                else
+                {
+                    SceneManager.LoadScene(9);
+                }
 
                 buttonLogic.mainMoney = resinfo.api_result[0].Balance;
                 balance.text = buttonLogic.mainMoney.ToString();
@@ -1499,13 +1510,11 @@ public class menuCombine : MonoBehaviour
     public IEnumerator lastfiveAPIm()
     {
         lastfiveObj s = new lastfiveObj();
-        UnityWebRequest www = UnityWebRequest.Get(loginID.urlFour + "Fun_sp_last5result_Mobile/?RETAILERID=" + loginID.logedId);
+        using UnityWebRequest www = UnityWebRequest.Get(loginID.urlFour + "Fun_sp_last5result_Mobile/?RETAILERID=" + loginID.logedId);
 
         Debug.Log(loginID.urlFour + "Fun_sp_last5result_Mobile/?RETAILERID=" + loginID.logedId);
         www.timeout = 4;
         yield return www.SendWebRequest();
-
-        s = JsonUtility.FromJson<lastfiveObj>(www.downloadHandler.text);
 
                 if (www.error != null)
                 {
@@ -1514,6 +1523,7 @@ public class menuCombine : MonoBehaviour
                 }
                 else
                 {
+                    s = JsonUtility.FromJson<lastfiveObj>(www.downloadHandler.text);
 
                     datevalue2 = DateTime.Parse(s.api_result[0].ServerTime);
                     DateTime dateValue3 = DateTime.Parse(s.api_result[0].CURRENTDRAWTIME);
@@ -1616,13 +1626,11 @@ public class menuCombine : MonoBehaviour
     public IEnumerator lastfiveAPI(int i)
     {
         lastfiveObj s = new lastfiveObj();
-        UnityWebRequest www = UnityWebRequest.Get(loginID.urlFour + "Fun_sp_last5result/?PlayerID=" + loginID.logedId);
+        using UnityWebRequest www = UnityWebRequest.Get(loginID.urlFour + "Fun_sp_last5result/?PlayerID=" + loginID.logedId);
 
         Debug.Log(loginID.urlFour + "Fun_sp_last5result/?PlayerID=" + loginID.logedId);
         www.timeout = 4;
         yield return www.SendWebRequest();
-
-        s = JsonUtility.FromJson<lastfiveObj>(www.downloadHandler.text);
 
         if (www.error != null)
         {
@@ -1631,6 +1639,7 @@ public class menuCombine : MonoBehaviour
         }
         else
         {
+            s = JsonUtility.FromJson<lastfiveObj>(www.downloadHandler.text);
 
             Debug.Log(www.downloadHandler.text);
             dateValue5 = DateTime.Parse(s.api_result[0].CURRENTDRAWTIME);
@@ -1678,19 +1687,19 @@ public class menuCombine : MonoBehaviour
     IEnumerator boolApiFunc()
     {
         statusBool gameStatus = new statusBool();
-        UnityWebRequest www = UnityWebRequest.Get("https://status.play-server.example/getStatus");
+        using UnityWebRequest www = UnityWebRequest.Get("https://status.play-server.example/getStatus");
 
         www.timeout = 4;
         yield return www.SendWebRequest();
         Debug.Log(www.downloadHandler.text);
 
-        gameStatus = JsonUtility.FromJson<statusBool>(www.downloadHandler.text);
         if (www.error != null)
         {
             Debug.Log("Error" + www.error);
         }
         else
         {
+            gameStatus = JsonUtility.FromJson<statusBool>(www.downloadHandler.text);
             string testName = "SixOneAlt";
             for (int i = 0; i < gameStatus.games.Length; i++)
             {

@@ -1,6 +1,7 @@
 using System.Text;
 using iTextSharp.text.pdf;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 public class TicketTests
@@ -46,6 +47,10 @@ public class TicketTests
 
         t.menu.lptog.isOn = false;
         Assert.Equal(t.menu.normalIm, t.menu.imageRef.Select(image => image.sprite));
+
+        t.menu.lptog.isOn = true;
+        t.Until(() => t.menu.scanButton.interactable);
+        Assert.Equal(t.menu.ticketNumbers, PlayerPrefs.GetString(t.menu.tickNumStr).Split(',').Take(6));
     }
 
     [Fact]
@@ -78,16 +83,24 @@ public class TicketTests
     }
 
     [Fact]
-    public void A_quantity_of_0_or_above_the_balance_buys_nothing()
+    public void A_ticket_of_0_or_that_the_balance_does_not_cover_is_not_bought()
     {
         using var t = new Terminal();
         t.Open();
-        foreach (var quantity in new[] { "0", "10001" })
+        foreach (var quantity in new[] { "0", "167" })
         {
             t.menu.qty.text = quantity;
             t.menu.ticketLocalButton();
             Assert.False(t.menu.touchDisable.activeSelf);
         }
+
+        t.menu.lptog.isOn = true;
+        t.Until(() => t.menu.scanButton.interactable);
+        t.server.Balances[Terminal.User] = 100; // spent elsewhere since the menu last asked
+        t.menu.qty.text = "2";
+        t.menu.ticketLocalButton();
+        t.Until(() => SceneManager.loadedScene != null || !t.menu.touchDisable.activeSelf);
+        Assert.Equal(9, SceneManager.loadedScene);
     }
 
     [Fact]
@@ -123,6 +136,15 @@ public class TicketTests
         t.menu.localScanButton();
         PlayerLoop.Frame();
         Assert.Equal("unknown", t.menu.scanNum.text);
+
+        Environment.SetEnvironmentVariable("PLAY_SERVER", "http://127.0.0.1:1");
+        foreach (var request in new Action[] { t.menu.clam, () => { t.menu.scanNum.text = local; t.menu.localScanButton(); } })
+        {
+            SceneManager.loadedScene = null;
+            request();
+            t.Until(() => SceneManager.loadedScene != null);
+            Assert.Equal(9, SceneManager.loadedScene);
+        }
     }
 
     [Fact]

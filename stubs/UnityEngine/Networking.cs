@@ -17,7 +17,7 @@ namespace UnityEngine.Networking
     {
     }
 
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         static readonly HttpClient client = new HttpClient { Timeout = Timeout.InfiniteTimeSpan };
         readonly HttpRequestMessage request;
@@ -61,5 +61,7 @@ namespace UnityEngine.Networking
             }
             operation.done = true;
         }
+
+        public void Dispose() => request.Dispose();
     }
 }
