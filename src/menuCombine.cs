@@ -257,8 +257,8 @@ public class menuCombine : MonoBehaviour
 
     public double timer = 60;
 
-    public DateTime dateValue5;
-    public DateTime datevalue2;
+    public DateTime nextDrawDate;
+    public DateTime serverTime;
     // Start is called before the first frame update
     void Start()
     {
@@ -273,7 +273,7 @@ public class menuCombine : MonoBehaviour
 
         allVal = GameObject.Find("allVal").GetComponent<allval>();
 
-        StartCoroutine(boolApiFunc());
+        StartCoroutine(statusAPI());
         StartCoroutine(balanceAPI());
         StartCoroutine(lastfiveAPIm());
 
@@ -359,10 +359,10 @@ public class menuCombine : MonoBehaviour
     //qty text change
     public void textValChange()
     {
-        int txnt;
-        int.TryParse(qty.text, out txnt);
+        int quantity;
+        int.TryParse(qty.text, out quantity);
 
-        totalmult.text = (txnt * 60).ToString();
+        totalmult.text = (quantity * 60).ToString();
     }
 
     public void diceScene()
@@ -449,10 +449,10 @@ public class menuCombine : MonoBehaviour
 
     public void ticketLocalButton()
     {
-        int txnt;
-        int.TryParse(qty.text, out txnt);
+        int quantity;
+        int.TryParse(qty.text, out quantity);
 
-        if (txnt <= buttonLogic.mainMoney / 60 && txnt!=0)
+        if (quantity <= buttonLogic.mainMoney / 60 && quantity!=0)
         {
             localTic = "";
             touchDisable.gameObject.SetActive(true);
@@ -682,8 +682,8 @@ public class menuCombine : MonoBehaviour
             File.Delete(path);
         }
 
-        iTextSharp.text.Font f = FontFactory.GetFont("Arial", 8, iTextSharp.text.Font.BOLD, BaseColor.Black);
-        iTextSharp.text.Font fTwo = FontFactory.GetFont("Arial", 10, iTextSharp.text.Font.BOLD, BaseColor.Black);
+        iTextSharp.text.Font font = FontFactory.GetFont("Arial", 8, iTextSharp.text.Font.BOLD, BaseColor.Black);
+        iTextSharp.text.Font largeFont = FontFactory.GetFont("Arial", 10, iTextSharp.text.Font.BOLD, BaseColor.Black);
 
 
 
@@ -702,8 +702,8 @@ public class menuCombine : MonoBehaviour
                 info = "";
                 info2 = "";
                 info3 = "";
-                int randomNumber1 = UnityEngine.Random.Range(0, 7);
-                int randomNumber2 = randomNumber1 + 3;
+                int rangeStart = UnityEngine.Random.Range(0, 7);
+                int rangeEnd = rangeStart + 3;
 
                 for(int i = 0; i < points.Length; i++)
                 {
@@ -713,7 +713,7 @@ public class menuCombine : MonoBehaviour
                 while (count < moneyInput)
                 {
                     Debug.Log(count);
-                        for (int i = randomNumber1; i < randomNumber2; i++) {
+                        for (int i = rangeStart; i < rangeEnd; i++) {
                         if (count < moneyInput)
                         {
                             points[i] += 10;
@@ -744,48 +744,48 @@ public class menuCombine : MonoBehaviour
                             yield return null;
                         }
 
-                        Paragraph title = new Paragraph(string.Format("                                                                                 " + loginID.logedId), f);
+                        Paragraph title = new Paragraph(string.Format("                                                                                 " + loginID.logedId), font);
                         title.Alignment = iTextSharp.text.Element.ALIGN_LEFT;
                         doc.Add(title);
-                        title = new Paragraph(string.Format("                                                                       ---------------------------------------------------------------------"), f);
+                        title = new Paragraph(string.Format("                                                                       ---------------------------------------------------------------------"), font);
                         title.Alignment = iTextSharp.text.Element.ALIGN_LEFT;
                         doc.Add(title);
                         title.Alignment = iTextSharp.text.Element.ALIGN_LEFT;
 
-                        title = new Paragraph(string.Format("                                                                                    ID : " +loginID.logedId), f);
+                        title = new Paragraph(string.Format("                                                                                    ID : " +loginID.logedId), font);
                         title.Alignment = iTextSharp.text.Element.ALIGN_LEFT;
                         doc.Add(title);
 
-                        title = new Paragraph(string.Format("                                                                                    Draw Time :" + nextDrawTime.text + "    Date: " + DateTime.Today.ToString("D")), f);
+                        title = new Paragraph(string.Format("                                                                                    Draw Time :" + nextDrawTime.text + "    Date: " + DateTime.Today.ToString("D")), font);
                         title.Alignment = iTextSharp.text.Element.ALIGN_LEFT;
                         doc.Add(title);
 
-                        title = new Paragraph(string.Format("                                                                                    Ticket Number  : " + tickNumStr), f);
+                        title = new Paragraph(string.Format("                                                                                    Ticket Number  : " + tickNumStr), font);
                         title.Alignment = iTextSharp.text.Element.ALIGN_LEFT;
                         doc.Add(title);
 
-                        title = new Paragraph(string.Format("                                                                                    DOP    :   " + DateTime.Now.ToString()), f);
+                        title = new Paragraph(string.Format("                                                                                    DOP    :   " + DateTime.Now.ToString()), font);
                         title.Alignment = iTextSharp.text.Element.ALIGN_LEFT;
                         doc.Add(title);
 
 
 
 
-                        title = new Paragraph(string.Format("                                                                                   ----------------------------------------------------------------------------"), f);
+                        title = new Paragraph(string.Format("                                                                                   ----------------------------------------------------------------------------"), font);
                         title.Alignment = iTextSharp.text.Element.ALIGN_LEFT;
                         doc.Add(title);
 
-                        title = new Paragraph(string.Format("                                                                        Game  :      Sorat"), fTwo);
+                        title = new Paragraph(string.Format("                                                                        Game  :      Sorat"), largeFont);
                         title.Alignment = iTextSharp.text.Element.ALIGN_LEFT;
                         doc.Add(title);
 
-                        title = new Paragraph(string.Format("                                                                            ----------------------------------------------------------------------------"), f);
+                        title = new Paragraph(string.Format("                                                                            ----------------------------------------------------------------------------"), font);
                         title.Alignment = iTextSharp.text.Element.ALIGN_LEFT;
                         doc.Add(title);
-                        title = new Paragraph(string.Format("                                                                                        Name                                Qty"), f);
+                        title = new Paragraph(string.Format("                                                                                        Name                                Qty"), font);
                         title.Alignment = iTextSharp.text.Element.ALIGN_LEFT;
                         doc.Add(title);
-                        title = new Paragraph(string.Format("                                                                             ----------------------------------------------------------------------------"), f);
+                        title = new Paragraph(string.Format("                                                                             ----------------------------------------------------------------------------"), font);
                         title.Alignment = iTextSharp.text.Element.ALIGN_LEFT;
                         doc.Add(title);
 
@@ -793,21 +793,21 @@ public class menuCombine : MonoBehaviour
                         {
                             if (points[i] > 0)
                             {
-                                title = new Paragraph(string.Format("                             "), f);
+                                title = new Paragraph(string.Format("                             "), font);
                                 title.Alignment = iTextSharp.text.Element.ALIGN_LEFT;
                                 doc.Add(title);
 
-                                iTextSharp.text.Image gif = iTextSharp.text.Image.GetInstance(Application.dataPath + "/Sprites/Print_sprites/" + i.ToString() + ".png");
-                                gif.ScaleToFit(70f, 70f);
+                                iTextSharp.text.Image printImage = iTextSharp.text.Image.GetInstance(Application.dataPath + "/Sprites/Print_sprites/" + i.ToString() + ".png");
+                                printImage.ScaleToFit(70f, 70f);
 
                                 title = new Paragraph();
                                 title.Add(new Phrase("                                                           "));
-                                title.Add(new Chunk(gif, 0, 0));
-                                title.Add(new Phrase("           " + points[i].ToString(), fTwo));
+                                title.Add(new Chunk(printImage, 0, 0));
+                                title.Add(new Phrase("           " + points[i].ToString(), largeFont));
                                 title.Alignment = iTextSharp.text.Element.ALIGN_LEFT;
 
                                 doc.Add(title);
-                                title = new Paragraph(string.Format("                                                                          -----------------------------------------------------------"), f);
+                                title = new Paragraph(string.Format("                                                                          -----------------------------------------------------------"), font);
                                 title.Alignment = iTextSharp.text.Element.ALIGN_LEFT;
                                 doc.Add(title);
 
@@ -835,21 +835,21 @@ public class menuCombine : MonoBehaviour
                         {
                             yield return null;
                         }
-                        title = new Paragraph(string.Format("                                    "), f);
+                        title = new Paragraph(string.Format("                                    "), font);
                         title.Alignment = iTextSharp.text.Element.ALIGN_LEFT;
                         doc.Add(title);
 
-                        title = new Paragraph(string.Format("                                                                         Game  :      Horse Game"), fTwo);
+                        title = new Paragraph(string.Format("                                                                         Game  :      Horse Game"), largeFont);
                         title.Alignment = iTextSharp.text.Element.ALIGN_LEFT;
                         doc.Add(title);
 
-                        title = new Paragraph(string.Format("                                                                                ----------------------------------------------------------------------------"), f);
+                        title = new Paragraph(string.Format("                                                                                ----------------------------------------------------------------------------"), font);
                         title.Alignment = iTextSharp.text.Element.ALIGN_LEFT;
                         doc.Add(title);
-                        title = new Paragraph(string.Format("                                                                                               Name                     Qty"), f);
+                        title = new Paragraph(string.Format("                                                                                               Name                     Qty"), font);
                         title.Alignment = iTextSharp.text.Element.ALIGN_LEFT;
                         doc.Add(title);
-                        title = new Paragraph(string.Format("                                                                                ----------------------------------------------------------------------------"), f);
+                        title = new Paragraph(string.Format("                                                                                ----------------------------------------------------------------------------"), font);
                         title.Alignment = iTextSharp.text.Element.ALIGN_LEFT;
                         doc.Add(title);
 
@@ -863,34 +863,34 @@ public class menuCombine : MonoBehaviour
                                 switch (i)
                                 {
                                     case 0:
-                                        title.Add(new Phrase("             " + horseNames[i] + "                  " + points[i].ToString(), f));
+                                        title.Add(new Phrase("             " + horseNames[i] + "                  " + points[i].ToString(), font));
                                         break;
                                     case 1:
-                                        title.Add(new Phrase("             " + horseNames[i] + "                  " + points[i].ToString(), f));
+                                        title.Add(new Phrase("             " + horseNames[i] + "                  " + points[i].ToString(), font));
                                         break;
                                     case 2:
-                                        title.Add(new Phrase("             " + horseNames[i] + "                     " + points[i].ToString(), f));
+                                        title.Add(new Phrase("             " + horseNames[i] + "                     " + points[i].ToString(), font));
                                         break;
                                     case 3:
-                                        title.Add(new Phrase("             " + horseNames[i] + "                  " + points[i].ToString(), f));
+                                        title.Add(new Phrase("             " + horseNames[i] + "                  " + points[i].ToString(), font));
                                         break;
                                     case 4:
-                                        title.Add(new Phrase("             " + horseNames[i] + "              " + points[i].ToString(), f));
+                                        title.Add(new Phrase("             " + horseNames[i] + "              " + points[i].ToString(), font));
                                         break;
                                     case 5:
-                                        title.Add(new Phrase("             " + horseNames[i] + "                " + points[i].ToString(), f));
+                                        title.Add(new Phrase("             " + horseNames[i] + "                " + points[i].ToString(), font));
                                         break;
                                     case 6:
-                                        title.Add(new Phrase("             " + horseNames[i] + "        " + points[i].ToString(), f));
+                                        title.Add(new Phrase("             " + horseNames[i] + "        " + points[i].ToString(), font));
                                         break;
                                     case 7:
-                                        title.Add(new Phrase("             " + horseNames[i] + "                      " + points[i].ToString(), f));
+                                        title.Add(new Phrase("             " + horseNames[i] + "                      " + points[i].ToString(), font));
                                         break;
                                     case 8:
-                                        title.Add(new Phrase("             " + horseNames[i] + "                   " + points[i].ToString(), f));
+                                        title.Add(new Phrase("             " + horseNames[i] + "                   " + points[i].ToString(), font));
                                         break;
                                     case 9:
-                                        title.Add(new Phrase("             " + horseNames[i] + "                     " + points[i].ToString(), f));
+                                        title.Add(new Phrase("             " + horseNames[i] + "                     " + points[i].ToString(), font));
                                         break;
                                 }
 
@@ -923,21 +923,21 @@ public class menuCombine : MonoBehaviour
                             yield return null;
                         }
 
-                        title = new Paragraph(string.Format("                                    "), f);
+                        title = new Paragraph(string.Format("                                    "), font);
                         title.Alignment = iTextSharp.text.Element.ALIGN_LEFT;
                         doc.Add(title);
 
-                        title = new Paragraph(string.Format("                                                                          Game  :       A2B2"), fTwo);
+                        title = new Paragraph(string.Format("                                                                          Game  :       A2B2"), largeFont);
                         title.Alignment = iTextSharp.text.Element.ALIGN_LEFT;
                         doc.Add(title);
 
-                        title = new Paragraph(string.Format("                                                                              ----------------------------------------------------------------------------"), f);
+                        title = new Paragraph(string.Format("                                                                              ----------------------------------------------------------------------------"), font);
                         title.Alignment = iTextSharp.text.Element.ALIGN_LEFT;
                         doc.Add(title);
-                        title = new Paragraph(string.Format("                                                                                                       Num      Qty"), f);
+                        title = new Paragraph(string.Format("                                                                                                       Num      Qty"), font);
                         title.Alignment = iTextSharp.text.Element.ALIGN_LEFT;
                         doc.Add(title);
-                        title = new Paragraph(string.Format("                                                                               ----------------------------------------------------------------------------"), f);
+                        title = new Paragraph(string.Format("                                                                               ----------------------------------------------------------------------------"), font);
                         title.Alignment = iTextSharp.text.Element.ALIGN_LEFT;
                         doc.Add(title);
 
@@ -948,13 +948,13 @@ public class menuCombine : MonoBehaviour
                                 title = new Paragraph();
                                 title.Add(new Phrase("                                                       "));
 
-                                title.Add(new Phrase("                   " + aTwoNames[i] + "             " + points[i].ToString(), f));
+                                title.Add(new Phrase("                   " + aTwoNames[i] + "             " + points[i].ToString(), font));
 
                                 title.Alignment = iTextSharp.text.Element.ALIGN_LEFT;
 
                                 doc.Add(title);
 
-                                title = new Paragraph(string.Format("                                                                                     -----------------------------------------------------------"), f);
+                                title = new Paragraph(string.Format("                                                                                     -----------------------------------------------------------"), font);
                                 title.Alignment = iTextSharp.text.Element.ALIGN_LEFT;
                                 doc.Add(title);
                             }
@@ -981,21 +981,21 @@ public class menuCombine : MonoBehaviour
                         {
                             yield return null;
                         }
-                        title = new Paragraph(string.Format("                                    "), f);
+                        title = new Paragraph(string.Format("                                    "), font);
                         title.Alignment = iTextSharp.text.Element.ALIGN_LEFT;
                         doc.Add(title);
 
-                        title = new Paragraph(string.Format("                                                                          Game  :      Wheel Game"), fTwo);
+                        title = new Paragraph(string.Format("                                                                          Game  :      Wheel Game"), largeFont);
                         title.Alignment = iTextSharp.text.Element.ALIGN_LEFT;
                         doc.Add(title);
 
-                        title = new Paragraph(string.Format("                                                                              ----------------------------------------------------------------------------"), f);
+                        title = new Paragraph(string.Format("                                                                              ----------------------------------------------------------------------------"), font);
                         title.Alignment = iTextSharp.text.Element.ALIGN_LEFT;
                         doc.Add(title);
-                        title = new Paragraph(string.Format("                                                                                                       Num      Qty"), f);
+                        title = new Paragraph(string.Format("                                                                                                       Num      Qty"), font);
                         title.Alignment = iTextSharp.text.Element.ALIGN_LEFT;
                         doc.Add(title);
-                        title = new Paragraph(string.Format("                                                                               ----------------------------------------------------------------------------"), f);
+                        title = new Paragraph(string.Format("                                                                               ----------------------------------------------------------------------------"), font);
                         title.Alignment = iTextSharp.text.Element.ALIGN_LEFT;
                         doc.Add(title);
 
@@ -1006,13 +1006,13 @@ public class menuCombine : MonoBehaviour
                                 title = new Paragraph();
                                 title.Add(new Phrase("                                                       "));
 
-                                title.Add(new Phrase("                   " + i.ToString() + "             " + points[i].ToString(), f));
+                                title.Add(new Phrase("                   " + i.ToString() + "             " + points[i].ToString(), font));
 
                                 title.Alignment = iTextSharp.text.Element.ALIGN_LEFT;
 
 
                                 doc.Add(title);
-                                title = new Paragraph(string.Format("                                                                                     -----------------------------------------------------------"), f);
+                                title = new Paragraph(string.Format("                                                                                     -----------------------------------------------------------"), font);
                                 title.Alignment = iTextSharp.text.Element.ALIGN_LEFT;
                                 doc.Add(title);
                             }
@@ -1039,21 +1039,21 @@ public class menuCombine : MonoBehaviour
                             yield return null;
                         }
 
-                        title = new Paragraph(string.Format("                                    "), f);
+                        title = new Paragraph(string.Format("                                    "), font);
                         title.Alignment = iTextSharp.text.Element.ALIGN_LEFT;
                         doc.Add(title);
 
-                        title = new Paragraph(string.Format("                                                                          Game  :      Twelve Numbers"), fTwo);
+                        title = new Paragraph(string.Format("                                                                          Game  :      Twelve Numbers"), largeFont);
                         title.Alignment = iTextSharp.text.Element.ALIGN_LEFT;
                         doc.Add(title);
 
-                        title = new Paragraph(string.Format("                                                                              ----------------------------------------------------------------------------"), f);
+                        title = new Paragraph(string.Format("                                                                              ----------------------------------------------------------------------------"), font);
                         title.Alignment = iTextSharp.text.Element.ALIGN_LEFT;
                         doc.Add(title);
-                        title = new Paragraph(string.Format("                                                                                                       Num      Qty"), f);
+                        title = new Paragraph(string.Format("                                                                                                       Num      Qty"), font);
                         title.Alignment = iTextSharp.text.Element.ALIGN_LEFT;
                         doc.Add(title);
-                        title = new Paragraph(string.Format("                                                                               ----------------------------------------------------------------------------"), f);
+                        title = new Paragraph(string.Format("                                                                               ----------------------------------------------------------------------------"), font);
                         title.Alignment = iTextSharp.text.Element.ALIGN_LEFT;
                         doc.Add(title);
 
@@ -1069,12 +1069,12 @@ public class menuCombine : MonoBehaviour
                                 title = new Paragraph();
                                 title.Add(new Phrase("                                                       "));
 
-                                title.Add(new Phrase("                   " + n.ToString() + "             " + points[i].ToString(), f));
+                                title.Add(new Phrase("                   " + n.ToString() + "             " + points[i].ToString(), font));
 
                                 title.Alignment = iTextSharp.text.Element.ALIGN_LEFT;
 
                                 doc.Add(title);
-                                title = new Paragraph(string.Format("                                                                                     -----------------------------------------------------------"), f);
+                                title = new Paragraph(string.Format("                                                                                     -----------------------------------------------------------"), font);
                                 title.Alignment = iTextSharp.text.Element.ALIGN_LEFT;
                                 doc.Add(title);
                             }
@@ -1110,27 +1110,27 @@ public class menuCombine : MonoBehaviour
                             yield return null;
                         }
 
-                        title = new Paragraph(string.Format("                                                                         Game  :     Dice"), fTwo);
+                        title = new Paragraph(string.Format("                                                                         Game  :     Dice"), largeFont);
                         title.Alignment = iTextSharp.text.Element.ALIGN_LEFT;
                         doc.Add(title);
 
-                        title = new Paragraph(string.Format("                                                                                  ----------------------------------------------------------------------------"), f);
+                        title = new Paragraph(string.Format("                                                                                  ----------------------------------------------------------------------------"), font);
                         title.Alignment = iTextSharp.text.Element.ALIGN_LEFT;
                         doc.Add(title);
 
-                        title = new Paragraph(string.Format("                                            "), f);
+                        title = new Paragraph(string.Format("                                            "), font);
                         title.Alignment = iTextSharp.text.Element.ALIGN_LEFT;
                         doc.Add(title);
 
-                        title = new Paragraph(string.Format("                                            "), f);
+                        title = new Paragraph(string.Format("                                            "), font);
                         title.Alignment = iTextSharp.text.Element.ALIGN_LEFT;
                         doc.Add(title);
 
-                        title = new Paragraph(string.Format("                                            "), f);
+                        title = new Paragraph(string.Format("                                            "), font);
                         title.Alignment = iTextSharp.text.Element.ALIGN_LEFT;
                         doc.Add(title);
 
-                        title = new Paragraph(string.Format("                                            "), f);
+                        title = new Paragraph(string.Format("                                            "), font);
                         title.Alignment = iTextSharp.text.Element.ALIGN_LEFT;
                         doc.Add(title);
                         
@@ -1144,30 +1144,30 @@ public class menuCombine : MonoBehaviour
 
 
                         if(betRange == 0) {
-                            title = new Paragraph("                                                                                               " + (moneyInput * 10).ToString(), f);
+                            title = new Paragraph("                                                                                               " + (moneyInput * 10).ToString(), font);
                             Debug.Log(betRange);
                         }
                         else if(betRange == 1)
                         {
-                            title = new Paragraph("                                                                                                                   " + (moneyInput * 10).ToString(), f);
+                            title = new Paragraph("                                                                                                                   " + (moneyInput * 10).ToString(), font);
                             Debug.Log(betRange);
                         }
                         else if(betRange == 2)
                         {
-                            title = new Paragraph("                                                                                                                                         " + (moneyInput * 10).ToString(), f);
+                            title = new Paragraph("                                                                                                                                         " + (moneyInput * 10).ToString(), font);
                             Debug.Log(betRange);
                         }
                         title.Alignment = iTextSharp.text.Element.ALIGN_LEFT;
                         doc.Add(title);
-                        title = new Paragraph(string.Format("                                                                                     -----------------------------------------------------------"), f);
+                        title = new Paragraph(string.Format("                                                                                     -----------------------------------------------------------"), font);
                         title.Alignment = iTextSharp.text.Element.ALIGN_LEFT;
                         doc.Add(title);
 
-                        title = new Paragraph(string.Format("                                                                                           Points  : " + (moneyInput*60).ToString()), f);
+                        title = new Paragraph(string.Format("                                                                                           Points  : " + (moneyInput*60).ToString()), font);
                         title.Alignment = iTextSharp.text.Element.ALIGN_LEFT;
                         doc.Add(title);
 
-                        title = new Paragraph(string.Format("                                                                                    FOR AMUSEMENT PURPOSE ONLY."), f);
+                        title = new Paragraph(string.Format("                                                                                    FOR AMUSEMENT PURPOSE ONLY."), font);
                         title.Alignment = iTextSharp.text.Element.ALIGN_LEFT;
                         doc.Add(title);
                         title = new Paragraph(string.Format("                                    "));
@@ -1184,10 +1184,10 @@ public class menuCombine : MonoBehaviour
                         code128.StartStopText = false;
                         code128.CodeType = Barcode.EAN13;
                         code128.Extended = true;
-                        iTextSharp.text.Image img128 = code128.CreateImageWithBarcode(cb, iTextSharp.text.BaseColor.Black, iTextSharp.text.BaseColor.Black);
+                        iTextSharp.text.Image barcodeImage = code128.CreateImageWithBarcode(cb, iTextSharp.text.BaseColor.Black, iTextSharp.text.BaseColor.Black);
                         title = new Paragraph();
                         title.Add(new Phrase("                                                           "));
-                        title.Add(new Chunk(img128, 0, 0));
+                        title.Add(new Chunk(barcodeImage, 0, 0));
                         title.Alignment = iTextSharp.text.Element.ALIGN_LEFT;
                         doc.Add(title);
                         doc.Close();
@@ -1343,25 +1343,25 @@ public class menuCombine : MonoBehaviour
     }
     IEnumerator ticketInfAPI(int i)
     {
-        ticketNumarray ticNum = new ticketNumarray();
-        using UnityWebRequest zzz = UnityWebRequest.Get(loginID.urlFour + "SaveTicket_Generatenew2/?username=" + loginID.logedId + "&usercode=" + loginID.logedId);
+        ticketNumarray ticketResult = new ticketNumarray();
+        using UnityWebRequest www = UnityWebRequest.Get(loginID.urlFour + "SaveTicket_Generatenew2/?username=" + loginID.logedId + "&usercode=" + loginID.logedId);
 
         Debug.Log(loginID.urlFour + "SaveTicket_Generatenew2/?username=" + loginID.logedId + "&usercode=" + loginID.logedId);
 
-        yield return zzz.SendWebRequest();
+        yield return www.SendWebRequest();
 
-        if (zzz.error != null)
+        if (www.error != null)
         {
-            Debug.Log("Error" + zzz.error);
+            Debug.Log("Error" + www.error);
             SceneManager.LoadScene(9);
         }
         else
         {
-            ticNum = JsonUtility.FromJson<ticketNumarray>(zzz.downloadHandler.text);
-            ticketNumbers[i] = ticNum.SaveTicket_Generatenew2_result[0].Ticket_Number;
-            localTic += ticNum.SaveTicket_Generatenew2_result[0].Ticket_Number+",";
-            Debug.Log(zzz.downloadHandler.text);
-            Debug.Log(ticNum.SaveTicket_Generatenew2_result[0].Ticket_Number);
+            ticketResult = JsonUtility.FromJson<ticketNumarray>(www.downloadHandler.text);
+            ticketNumbers[i] = ticketResult.SaveTicket_Generatenew2_result[0].Ticket_Number;
+            localTic += ticketResult.SaveTicket_Generatenew2_result[0].Ticket_Number+",";
+            Debug.Log(www.downloadHandler.text);
+            Debug.Log(ticketResult.SaveTicket_Generatenew2_result[0].Ticket_Number);
             PlayerPrefs.SetString(tickNumStr, localTic);
             Debug.Log(PlayerPrefs.GetString(tickNumStr));
             scanDone = true;
@@ -1466,23 +1466,23 @@ public class menuCombine : MonoBehaviour
 
         Debug.Log(info2);
 
-        using UnityWebRequest zzz = UnityWebRequest.Post(loginID.urlFour + "SaveTicket_advance10/",form);
+        using UnityWebRequest www = UnityWebRequest.Post(loginID.urlFour + "SaveTicket_advance10/",form);
 
-        yield return zzz.SendWebRequest();
+        yield return www.SendWebRequest();
 
-        Debug.Log(zzz.downloadHandler.text);
-        if (zzz.error != null)
+        Debug.Log(www.downloadHandler.text);
+        if (www.error != null)
         {
-            Debug.Log("Error" + zzz.error);
+            Debug.Log("Error" + www.error);
             SceneManager.LoadScene(9);
         }
         else
         {
-            resinfo = JsonUtility.FromJson<resultsInfo>(zzz.downloadHandler.text);
+            resinfo = JsonUtility.FromJson<resultsInfo>(www.downloadHandler.text);
 
-            if (zzz.error != null)
+            if (www.error != null)
             {
-                Debug.Log("Error" + zzz.error);
+                Debug.Log("Error" + www.error);
                 SceneManager.LoadScene(0);
             }
             else
@@ -1509,7 +1509,7 @@ public class menuCombine : MonoBehaviour
 
     public IEnumerator lastfiveAPIm()
     {
-        lastfiveObj s = new lastfiveObj();
+        lastfiveObj lastResults = new lastfiveObj();
         using UnityWebRequest www = UnityWebRequest.Get(loginID.urlFour + "Fun_sp_last5result_Mobile/?RETAILERID=" + loginID.logedId);
 
         Debug.Log(loginID.urlFour + "Fun_sp_last5result_Mobile/?RETAILERID=" + loginID.logedId);
@@ -1523,22 +1523,22 @@ public class menuCombine : MonoBehaviour
                 }
                 else
                 {
-                    s = JsonUtility.FromJson<lastfiveObj>(www.downloadHandler.text);
+                    lastResults = JsonUtility.FromJson<lastfiveObj>(www.downloadHandler.text);
 
-                    datevalue2 = DateTime.Parse(s.api_result[0].ServerTime);
-                    DateTime dateValue3 = DateTime.Parse(s.api_result[0].CURRENTDRAWTIME);
-                    datetime3 = s.api_result[0].CURRENTDRAWTIME;
+                    serverTime = DateTime.Parse(lastResults.api_result[0].ServerTime);
+                    DateTime currentDrawTime = DateTime.Parse(lastResults.api_result[0].CURRENTDRAWTIME);
+                    datetime3 = lastResults.api_result[0].CURRENTDRAWTIME;
 
                  
 
-                    Debug.Log(dateValue3);
+                    Debug.Log(currentDrawTime);
 
-                     timer = (dateValue3 - datevalue2).TotalSeconds;
+                     timer = (currentDrawTime - serverTime).TotalSeconds;
                 
                     
 
-                    dateValue5 = DateTime.Parse(s.api_result[0].CURRENTDRAWTIME);
-                     nextDrawTime.text = dateValue5.ToString("h:mm");
+                    nextDrawDate = DateTime.Parse(lastResults.api_result[0].CURRENTDRAWTIME);
+                     nextDrawTime.text = nextDrawDate.ToString("h:mm");
 
                 }
         
@@ -1625,7 +1625,7 @@ public class menuCombine : MonoBehaviour
 
     public IEnumerator lastfiveAPI(int i)
     {
-        lastfiveObj s = new lastfiveObj();
+        lastfiveObj lastResults = new lastfiveObj();
         using UnityWebRequest www = UnityWebRequest.Get(loginID.urlFour + "Fun_sp_last5result/?PlayerID=" + loginID.logedId);
 
         Debug.Log(loginID.urlFour + "Fun_sp_last5result/?PlayerID=" + loginID.logedId);
@@ -1639,20 +1639,20 @@ public class menuCombine : MonoBehaviour
         }
         else
         {
-            s = JsonUtility.FromJson<lastfiveObj>(www.downloadHandler.text);
+            lastResults = JsonUtility.FromJson<lastfiveObj>(www.downloadHandler.text);
 
             Debug.Log(www.downloadHandler.text);
-            dateValue5 = DateTime.Parse(s.api_result[0].CURRENTDRAWTIME);
-            nextDrawTime.text = dateValue5.ToString("h:mm");
+            nextDrawDate = DateTime.Parse(lastResults.api_result[0].CURRENTDRAWTIME);
+            nextDrawTime.text = nextDrawDate.ToString("h:mm");
 
-            int lastresult = int.Parse(s.api_result[0].RESULT);
+            int lastresult = int.Parse(lastResults.api_result[0].RESULT);
 
-            currentdrawid = s.api_result[0].CURRENTDRAWID;
-            datevalue2 = DateTime.Parse(s.api_result[0].ServerTime);
-            DateTime dateValue3 = DateTime.Parse(s.api_result[0].CURRENTDRAWTIME);
-            datetime3 = s.api_result[0].CURRENTDRAWTIME;
+            currentdrawid = lastResults.api_result[0].CURRENTDRAWID;
+            serverTime = DateTime.Parse(lastResults.api_result[0].ServerTime);
+            DateTime currentDrawTime = DateTime.Parse(lastResults.api_result[0].CURRENTDRAWTIME);
+            datetime3 = lastResults.api_result[0].CURRENTDRAWTIME;
 
-            timer = (dateValue3 - datevalue2).TotalSeconds;
+            timer = (currentDrawTime - serverTime).TotalSeconds;
 
             switch (i)
             {
@@ -1684,7 +1684,7 @@ public class menuCombine : MonoBehaviour
 
 
 
-    IEnumerator boolApiFunc()
+    IEnumerator statusAPI()
     {
         statusBool gameStatus = new statusBool();
         using UnityWebRequest www = UnityWebRequest.Get("https://status.play-server.example/getStatus");
