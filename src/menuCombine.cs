@@ -455,7 +455,7 @@ public class menuCombine : MonoBehaviour
         if (quantity <= buttonLogic.mainMoney / 60 && quantity!=0)
         {
             localTic = "";
-            touchDisable.gameObject.SetActive(true);
+            touchDisable.SetActive(true);
 
             StartCoroutine(startLocalTicket());
         }
@@ -487,7 +487,7 @@ public class menuCombine : MonoBehaviour
     IEnumerator scanAll()
     {
         Debug.Log(PlayerPrefs.GetString(scanNum.text));
-        string[] Values = PlayerPrefs.GetString(scanNum.text).Split(char.Parse(","));
+        string[] Values = PlayerPrefs.GetString(scanNum.text).Split(',');
 
         for (int j = 0; j < 6; j++)
         {
@@ -561,7 +561,6 @@ public class menuCombine : MonoBehaviour
    
     IEnumerator scanAPI(string ticketNum,int i)
     {
-        scanObj scanRes = new scanObj();
         using UnityWebRequest www = UnityWebRequest.Get(loginID.urlFour+"Get_TICKETDETAILS?username="+loginID.logedId+"&TICKETNUMBER="+ticketNum);
 
         Debug.Log(loginID.urlFour + "Get_TICKETDETAILS?username=" + loginID.logedId + "&TICKETNUMBER=" + ticketNum);
@@ -576,11 +575,11 @@ public class menuCombine : MonoBehaviour
         }
         else
         {
-            scanRes = JsonUtility.FromJson<scanObj>(www.downloadHandler.text);
+            scanObj scanRes = JsonUtility.FromJson<scanObj>(www.downloadHandler.text);
             totalResults++;
                 claimTicket = ticketNum;
             okButton.interactable = true;
-            string[] narrationText = scanRes.Get_TICKETDETAILS_Result[0].NARRATION.Split(char.Parse(","));
+            string[] narrationText = scanRes.Get_TICKETDETAILS_Result[0].NARRATION.Split(',');
             
             anim.SetActive(true);
 
@@ -1057,7 +1056,7 @@ public class menuCombine : MonoBehaviour
                         title.Alignment = iTextSharp.text.Element.ALIGN_LEFT;
                         doc.Add(title);
 
-                        int n = 0; ;
+                        int n = 0;
 
                         for (int i = 0; i < points.Length; i++)
                         {
@@ -1193,7 +1192,7 @@ public class menuCombine : MonoBehaviour
                         doc.Close();
                         writer.Close();
                         count = 0;
-                        touchDisable.gameObject.SetActive(false);
+                        touchDisable.SetActive(false);
 
                         break;
                 }
@@ -1263,7 +1262,7 @@ public class menuCombine : MonoBehaviour
         }
         else
         {
-            tickNumStr = (1).ToString();
+            tickNumStr = "1";
             PlayerPrefs.SetString("lastTic", tickNumStr);
         }
         for (int i = 0; i < 6; i++)
@@ -1343,7 +1342,6 @@ public class menuCombine : MonoBehaviour
     }
     IEnumerator ticketInfAPI(int i)
     {
-        ticketNumarray ticketResult = new ticketNumarray();
         using UnityWebRequest www = UnityWebRequest.Get(loginID.urlFour + "SaveTicket_Generatenew2/?username=" + loginID.logedId + "&usercode=" + loginID.logedId);
 
         Debug.Log(loginID.urlFour + "SaveTicket_Generatenew2/?username=" + loginID.logedId + "&usercode=" + loginID.logedId);
@@ -1357,7 +1355,7 @@ public class menuCombine : MonoBehaviour
         }
         else
         {
-            ticketResult = JsonUtility.FromJson<ticketNumarray>(www.downloadHandler.text);
+            ticketNumarray ticketResult = JsonUtility.FromJson<ticketNumarray>(www.downloadHandler.text);
             ticketNumbers[i] = ticketResult.SaveTicket_Generatenew2_result[0].Ticket_Number;
             localTic += ticketResult.SaveTicket_Generatenew2_result[0].Ticket_Number+",";
             Debug.Log(www.downloadHandler.text);
@@ -1393,7 +1391,6 @@ public class menuCombine : MonoBehaviour
                 break;
         }
 
-        claimpointsArray claimRes = new claimpointsArray();
 
         Debug.Log(loginID.urlFour + "Get_ClaimDetails/?username=" + loginID.logedId + "&TICKETNUMBER=" + tickNum);
 
@@ -1422,7 +1419,6 @@ public class menuCombine : MonoBehaviour
 
     IEnumerator balanceAPI()
     {
-        balanceclassArray balanceresult = new balanceclassArray();
         using UnityWebRequest www = UnityWebRequest.Get(loginID.urlFour + "GetSP_GET_POINT_BALANCE/?username=" + loginID.logedId);
 
         Debug.Log(loginID.urlFour + "GetSP_GET_POINT_BALANCE/?username=" + loginID.logedId);
@@ -1438,7 +1434,7 @@ public class menuCombine : MonoBehaviour
         }
         else
         {
-            balanceresult = JsonUtility.FromJson<balanceclassArray>(www.downloadHandler.text);
+            balanceclassArray balanceresult = JsonUtility.FromJson<balanceclassArray>(www.downloadHandler.text);
             buttonLogic.mainMoney = balanceresult.api_result[0].BALANCE_POINTS;
             balance.text = buttonLogic.mainMoney.ToString("f0");
         }
@@ -1448,7 +1444,6 @@ public class menuCombine : MonoBehaviour
     IEnumerator sendInfoAPI(string ticketNumber)
     {
 
-        resultsInfo resinfo = new resultsInfo();
         WWWForm form = new WWWForm();
         form.AddField("drawtime", nextDrawTime.text);
         form.AddField("drawid",currentdrawid);
@@ -1478,7 +1473,7 @@ public class menuCombine : MonoBehaviour
         }
         else
         {
-            resinfo = JsonUtility.FromJson<resultsInfo>(www.downloadHandler.text);
+            resultsInfo resinfo = JsonUtility.FromJson<resultsInfo>(www.downloadHandler.text);
 
             if (www.error != null)
             {
@@ -1509,7 +1504,6 @@ public class menuCombine : MonoBehaviour
 
     public IEnumerator lastfiveAPIm()
     {
-        lastfiveObj lastResults = new lastfiveObj();
         using UnityWebRequest www = UnityWebRequest.Get(loginID.urlFour + "Fun_sp_last5result_Mobile/?RETAILERID=" + loginID.logedId);
 
         Debug.Log(loginID.urlFour + "Fun_sp_last5result_Mobile/?RETAILERID=" + loginID.logedId);
@@ -1523,7 +1517,7 @@ public class menuCombine : MonoBehaviour
                 }
                 else
                 {
-                    lastResults = JsonUtility.FromJson<lastfiveObj>(www.downloadHandler.text);
+                    lastfiveObj lastResults = JsonUtility.FromJson<lastfiveObj>(www.downloadHandler.text);
 
                     serverTime = DateTime.Parse(lastResults.api_result[0].ServerTime);
                     DateTime currentDrawTime = DateTime.Parse(lastResults.api_result[0].CURRENTDRAWTIME);
@@ -1625,7 +1619,6 @@ public class menuCombine : MonoBehaviour
 
     public IEnumerator lastfiveAPI(int i)
     {
-        lastfiveObj lastResults = new lastfiveObj();
         using UnityWebRequest www = UnityWebRequest.Get(loginID.urlFour + "Fun_sp_last5result/?PlayerID=" + loginID.logedId);
 
         Debug.Log(loginID.urlFour + "Fun_sp_last5result/?PlayerID=" + loginID.logedId);
@@ -1639,7 +1632,7 @@ public class menuCombine : MonoBehaviour
         }
         else
         {
-            lastResults = JsonUtility.FromJson<lastfiveObj>(www.downloadHandler.text);
+            lastfiveObj lastResults = JsonUtility.FromJson<lastfiveObj>(www.downloadHandler.text);
 
             Debug.Log(www.downloadHandler.text);
             nextDrawDate = DateTime.Parse(lastResults.api_result[0].CURRENTDRAWTIME);
@@ -1686,7 +1679,6 @@ public class menuCombine : MonoBehaviour
 
     IEnumerator statusAPI()
     {
-        statusBool gameStatus = new statusBool();
         using UnityWebRequest www = UnityWebRequest.Get("https://status.play-server.example/getStatus");
 
         www.timeout = 4;
@@ -1699,11 +1691,10 @@ public class menuCombine : MonoBehaviour
         }
         else
         {
-            gameStatus = JsonUtility.FromJson<statusBool>(www.downloadHandler.text);
-            string testName = "SixOneAlt";
+            statusBool gameStatus = JsonUtility.FromJson<statusBool>(www.downloadHandler.text);
             for (int i = 0; i < gameStatus.games.Length; i++)
             {
-                if (gameStatus.games[i].gameName == testName && gameStatus.games[i].gameStatus == false)
+                if (gameStatus.games[i].gameName == "SixOneAlt" && gameStatus.games[i].gameStatus == false)
                 {
                     SceneManager.LoadScene(0);
                 }

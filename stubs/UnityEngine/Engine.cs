@@ -47,7 +47,6 @@ namespace UnityEngine
         readonly List<Component> components = new List<Component>();
         public string name;
         public bool activeSelf { get; private set; } = true;
-        public GameObject gameObject => this;
 
         public GameObject(string name)
         {
